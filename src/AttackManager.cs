@@ -44,7 +44,7 @@ public class AttackManager : GameBehaviour {
 	public override void GameUpdate()
 	{
 	}
-	public AtTarget AppendAtTarget(Vector2 p, float r, int hp)
+	public AtTarget AppendAtTarget(Vector2 p, float r, int hp = 1)
 	{
 		var atTarget = new AtTarget(p,r,hp);
 		this.atTargetList.Add(atTarget);

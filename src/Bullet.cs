@@ -77,7 +77,7 @@ public class Bullet : GameBehaviour
 
             foreach (Map map in Map.maps)
             {
-                if (map.Collision((Vector2)transP) != Map.Result.Empty)
+                if (map.Collision((Vector2)transP) != Map.Chip.None)
                 {
                     // Destroy can run for more than one map in the same update; it takes effect at
                     // the end of the frame.

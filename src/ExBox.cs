@@ -1,5 +1,5 @@
 using UnityEngine;
-public class ExBox : GameBehaviour
+public class ExBox : Block
 {
 	private static Item.Type[] itemBoxList = new Item.Type[] {
 		Item.Type.Coin,
@@ -53,7 +53,7 @@ public class ExBox : GameBehaviour
 		transP.y += (baseP.y - transP.y) * co;
 		transform.position = transP;
 	}
-	public bool Knock ()
+	public override bool Knock ()
 	{
 		// Only the first knock gives an item; later calls return false.
 		if (!knock) {

@@ -64,10 +64,8 @@ public class GoalScene : MonoBehaviour
 
         // タイム計算
         var span = new System.TimeSpan(Game.playFrame * 1000L*1000*10 / 60);
-        // Milliseconds is not zero-padded, so 1.05 s prints as "1.50"-style "1.50"? No: it prints
-        // "1.50" only when ms is 50; 1.05 s prints "1.50" never, it prints "1.50" for 50 ms and
-        // "1.5" for 5 ms.
-        timeString = span.Minutes + "'" + span.Seconds + "." + span.Milliseconds;
+        // Milliseconds are printed as three digits, so 1.05 s shows as 0'1.050.
+        timeString = span.Minutes + "'" + span.Seconds + "." + span.Milliseconds.ToString("000");
         labelTime.text = "CLEAR TIME " + timeString;
         labelTime.gameObject.SetActive(false);
         // Bonus is the map width minus frames used, floored at 0. For example, width 9000 and 7000
@@ -263,8 +261,8 @@ public class GoalScene : MonoBehaviour
         {
             shared = true;
             SaveData.AddCoinSave(shareCoin);
-            // Displays the saved coin plus shareCoin as shown on screen.
-            labelCoin.text = (SaveData.GetCoin() + shareCoin).ToString();
+            // Shows the saved coins, which already include shareCoin.
+            labelCoin.text = SaveData.GetCoin().ToString();
         }
     }
 

@@ -92,7 +92,7 @@ public class Ninja : EnemyWalkBase {
 			foreach ( Map map in Map.maps ) {
 				if ( map == null )
 					continue;
-				if ( map.CollisionSphere( transP, 8, transV, out tp, out reflect, out rv ) != Map.Collision.None ) {
+				if ( map.CollisionSphere( transP, 8, transV, out tp, out reflect, out rv ) != Map.Chip.None ) {
 					transP += (Vector3)tp;
 					slideV += reflect;
 					landing = true;

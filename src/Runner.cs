@@ -710,12 +710,12 @@ public void Update() {
 				}
 				break;
 			case Map.Chip.CubeMetal:
-			case Map.Chip.Item:
-			case Map.Chip.HiddenItem:
+			case Map.Chip.XXExBoxHop:
+			case Map.Chip.XXExBox0Coin: case Map.Chip.XXExBox1Banana: case Map.Chip.XXExBox2Berry: case Map.Chip.XXExBox3:
 			case Map.Chip.ExBox:
 			case Map.Chip.ExBoxHop:
-			case Map.Chip.ExBoxBecomeItem:
-			case Map.Chip.ExBoxBreakable:
+			case Map.Chip.XXExBox4: case Map.Chip.XXExBox5: case Map.Chip.XXExBox6: case Map.Chip.XXExBox7:
+			case Map.Chip.ExBox0Coin: case Map.Chip.ExBox1Banana: case Map.Chip.ExBox2Berry:
 				// A block is knocked only when rising at a speed of at least 0.5 and pushed
 				// downward, meaning hit from below.
 				if (transV.y>=1/2f && stepBack.y<0) {

@@ -186,7 +186,12 @@ public class SaveData
 	public static int GetCoin()
 	{
 		InitGuidKey();
-		return coinMax;
+		// Inverts SetCoinSave; 0 when a value is missing or unreadable, or the two disagree.
+		int na, nb;
+		if ( !int.TryParse( Crypt.Decrypt( EPlayerPrefs.GetString("poc","") ), out na ) || !int.TryParse( Crypt.Decrypt( EPlayerPrefs.GetString("bqpd","") ), out nb ) )
+			return 0;
+		int coin = (na-73)/5-765;
+		return ( na == (coin+765)*5+73 && nb == (coin+573)*7+65 ) ? coin : 0;
 	}
 
 

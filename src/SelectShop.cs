@@ -39,7 +39,7 @@ public class SelectShop : MonoBehaviour
     /// <summary>
     /// Runner prices by runner index; index 0 is free and always unlocked.
     /// </summary>
-    private static int[] priceRunner = new int[]{0, 4004, 9995, 35902, 6502, 68000};
+    private static int[] priceRunner = new int[]{0, 4004, 9995, 35902, 6502, 68000, 4004};
 
     private static Panel panel = Panel.Runner;
     private bool[] boostItems = new bool[6];
@@ -215,7 +215,6 @@ public class SelectShop : MonoBehaviour
     /**************************************/
     void OnClickRunnerHST()
     {
-        // Index 6 goes past the six-entry priceRunner table.
         DecideRunner(6);
     }
 

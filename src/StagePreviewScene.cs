@@ -81,12 +81,12 @@ public class StagePreviewScene : MonoBehaviour
 
 		// Game state is re-initialised and suspended so the stage can be shown as a frozen
 		// preview.
-		Game.PlayStartInit(Game.runnerType);
+		Game.PlayStartInit(Game.runnerType, Game.worldUsers);
 		GameBehaviour.SetSuspend (true);
 
 		AttackManager.Initialize ();
 
-		Map map = Map.CreateUserMap ();
+		Map map = Map.CreateUserMap (null);
 		map.viewRadius *= 4;
 
 		GameObject runnerParent = Runner.LoadPrefab (Game.runnerType);
@@ -281,7 +281,7 @@ public class StagePreviewScene : MonoBehaviour
 		
 		needSVSave = true;
 
-		Game.PlayStartInit (Game.runnerType);
+		Game.PlayStartInit (Game.runnerType, Game.worldUsers);
 		SVStateUI.I.ShowBusy ();
 		
 		SVUser.I.Play(() => {

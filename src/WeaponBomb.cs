@@ -80,7 +80,7 @@ public class WeaponBomb : GameBehaviour
 		for( int mi = 0; mi < Map.maps.Count; mi++ ) {
 			Map l = Map.maps [mi];
 			l.DestroyBlocks(pA, 1f, delegate(Map.Chip chip) {
-				if (chip == Map.Chip.Hole || chip >= Map.Chip.CoinHop) {
+				if (chip == Map.Chip.None || chip >= Map.Chip.ExBox0Coin) {
 					return false;
 				}
 				return true;

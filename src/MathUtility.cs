@@ -1,0 +1,3 @@
+public static class MathUtility {
+	public const float PI = (float)System.Math.PI;
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: UnityEngine.SocialPlatforms.ILocalUser, the player on this device.
+using System;
+
+namespace UnityEngine.SocialPlatforms {
+	public interface ILocalUser {
+		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
+	}
+}
