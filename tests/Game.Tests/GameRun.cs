@@ -16,13 +16,14 @@ namespace Tests {
 		static readonly List<(FieldInfo field, object value)> statics = TakeStatics();
 
 		public readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		readonly TextWriter stdout = Console.Out;
-		readonly StringWriter output = new StringWriter();
+		readonly TextWriter stdout = Console.Out, stderr = Console.Error;
+		readonly StringWriter output = new StringWriter(), log = new StringWriter();
 
 		public GameRun(string url = null) {
 			Directory.CreateDirectory(data);
 			Environment.SetEnvironmentVariable("GAME_DATA", data);
 			Console.SetOut(output);
+			Console.SetError(log);
 			Start(url);
 		}
 
@@ -47,12 +48,15 @@ namespace Tests {
 		// What the program printed (OpenURL, Analytics, notifications...).
 		public string Output => output.ToString();
 
+		// A script that throws is logged and the frame goes on, as in Unity; a test fails on it.
 		public void Dispose() {
 			Console.SetOut(stdout);
+			Console.SetError(stderr);
 			try {
 				Directory.Delete(data, true);
 			} catch (IOException) {
 			}
+			Assert.DoesNotContain("Exception:", log.ToString());
 		}
 
 		static List<(FieldInfo, object)> TakeStatics() {
