@@ -141,13 +141,16 @@ namespace Tests {
 			}
 		}
 
-		// Job 21: sharing from the goal screen pays 1000 coins once.
+		// Job 21: sharing from the goal screen pays 1000 coins once (the time shows its milliseconds
+		// in three digits).
 		[Fact]
 		public void ShareFromTheGoalPaysOnce() {
 			using (var g = new GameRun()) {
 				Game.PlayStartInit(Runner.Type.ABE, 3);
 				Game.coin = 100;
+				Game.playFrame = 63;
 				g.Do("scene GoalScene\nwait 7");
+				Assert.Contains("CLEAR TIME 0'1.050", g.Screen);
 				Assert.DoesNotContain("SHARE", g.Screen);
 				g.Do("wait 1");
 				Assert.Contains("labelShare: SHARE | +1000C", g.Screen);

@@ -30,6 +30,13 @@ namespace Tests {
 				Assert.DoesNotContain("panelConfirm", g.Screen);
 				Assert.Contains("labelCoin: C 2996", g.Screen);
 
+				// The seventh runner is sold too.
+				SaveData.SetCoinSave(5000);
+				g.Do("click OnClickRunnerHST");
+				Assert.Equal(996, SaveData.GetCoin());
+				Assert.Equal(1, EPlayerPrefs.GetInt(Runner.saveKeys[6]));
+				SaveData.SetCoinSave(2996);
+
 				// The bought runner is owned now: a tap chooses it and opens the worlds.
 				g.Do("click OnClickRunnerGuyL");
 				Assert.Equal(Runner.Type.GuyL, Game.runnerType);
