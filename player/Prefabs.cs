@@ -99,10 +99,10 @@ namespace Player {
 		static GameObject Make(string path, params Type[] types) {
 			GameObject go = EngineHost.NewPrefab(path.Substring(path.LastIndexOf('/') + 1));
 			foreach (Type type in sprite) {
-				Scenes.Add(go, type);
+				go.AddComponent(type);
 			}
 			foreach (Type type in types) {
-				Scenes.Add(go, type);
+				go.AddComponent(type);
 			}
 			if (path.Contains("/")) {
 				EngineHost.Register(path, go);
@@ -117,7 +117,7 @@ namespace Player {
 		static GameObject Child(Component parent, string name, params Type[] types) {
 			GameObject go = EngineHost.NewPrefab(name);
 			foreach (Type type in types) {
-				Scenes.Add(go, type);
+				go.AddComponent(type);
 			}
 			go.transform.SetParent(parent.transform, false);
 			return go;

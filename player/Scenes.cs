@@ -109,7 +109,7 @@ namespace Player {
 					go.transform.SetParent(cam.transform, false);
 					go.transform.localPosition = p;
 				}
-				scripts.Add((MonoBehaviour)Add(go, type));
+				scripts.Add((MonoBehaviour)go.AddComponent(type));
 			}
 			foreach (MonoBehaviour script in scripts) {
 				Fill(script, scripts, camera);
@@ -151,16 +151,6 @@ namespace Player {
 			go.SetActive(active);
 			built.Add(go);
 			return go;
-		}
-
-		// AddComponent by type.
-		internal static Component Add(GameObject go, Type type) {
-			foreach (MethodInfo m in typeof(GameObject).GetMethods()) {
-				if (m.Name == "AddComponent" && m.IsGenericMethodDefinition) {
-					return (Component)m.MakeGenericMethod(type).Invoke(go, null);
-				}
-			}
-			return null;
 		}
 
 		// Fills the serialized object fields that are still empty, then puts each object in its panel.
@@ -218,7 +208,7 @@ namespace Player {
 			if (type == typeof(GameObject)) {
 				return go;
 			}
-			Component c = Add(go, type);
+			Component c = go.AddComponent(type);
 			if (c is UILabel) {
 				Text((UILabel)c, field);
 			}

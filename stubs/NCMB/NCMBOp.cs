@@ -26,11 +26,8 @@ namespace NCMB {
 		public object Apply(object old, bool server) {
 			if (Kind == "Set")
 				return Value;
-			if (Kind == "Increment") {
-				if (old is double || Value is double)
-					return Convert.ToDouble(old ?? 0L) + Convert.ToDouble(Value);
+			if (Kind == "Increment")
 				return Convert.ToInt64(old ?? 0L) + Convert.ToInt64(Value);
-			}
 			IList list = server ? (IList)new List<object>() : new ArrayList();
 			if (old is IList)
 				foreach (var x in (IList)old)

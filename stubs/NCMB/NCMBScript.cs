@@ -4,10 +4,7 @@ using System.Collections.Generic;
 namespace NCMB {
 	public class NCMBScript {
 		public enum MethodType {
-			POST,
-			PUT,
-			GET,
-			DELETE
+			POST
 		}
 
 		readonly string scriptName;

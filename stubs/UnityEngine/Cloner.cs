@@ -74,11 +74,10 @@ namespace UnityEngine {
 		static void CopyFields(object from, object to, Dictionary<object, object> map) {
 			Assembly engine = typeof(Object).Assembly;
 			for (Type type = from.GetType(); type != typeof(Object) && type != typeof(Component) && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType) {
-				bool ours = type.Assembly == engine;
 				foreach (FieldInfo f in type.GetFields(Declared)) {
-					if (f.IsNotSerialized || (!ours && !Serialized(f)))
+					if (f.IsNotSerialized || (type.Assembly != engine && !Serialized(f)))
 						continue;
-					f.SetValue(to, Copy(f.GetValue(from), map, ours, 0));
+					f.SetValue(to, Copy(f.GetValue(from), map));
 				}
 			}
 		}
@@ -92,47 +91,31 @@ namespace UnityEngine {
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
 				return true;
 			if (t.IsArray)
-				return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && SerializedType(t.GetElementType());
+				return t.GetArrayRank() == 1 && SerializedType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 				return SerializedType(t.GetGenericArguments()[0]);
-			if (t.IsValueType && t.Assembly == typeof(Object).Assembly)
-				return true;
-			return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
-				&& !t.IsGenericType && t.Assembly != typeof(object).Assembly;
+			return t.IsValueType && t.Assembly == typeof(Object).Assembly;
 		}
 
-		// Engine objects are remapped into the copy; arrays and lists are new; the game's serializable
-		// classes are copied field by field.
-		static object Copy(object v, Dictionary<object, object> map, bool ours, int depth) {
-			if (v == null || v is string || v.GetType().IsValueType)
-				return v;
+		// Engine objects are remapped into the copy; arrays and lists are new.
+		static object Copy(object v, Dictionary<object, object> map) {
 			object mapped;
 			if (v is Object)
 				return map.TryGetValue(v, out mapped) ? mapped : v;
-			if (v is Array) {
+			if (v is Array && ((Array)v).Rank == 1) {
 				Array a = (Array)v;
-				if (a.Rank != 1)
-					return ours ? a.Clone() : null;
 				Array b = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++)
-					b.SetValue(Copy(a.GetValue(i), map, ours, depth), i);
+					b.SetValue(Copy(a.GetValue(i), map), i);
 				return b;
 			}
-			Type t = v.GetType();
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
-				IList b = (IList)Activator.CreateInstance(t);
+			if (v is IList && v.GetType().IsGenericType) {
+				IList b = (IList)Activator.CreateInstance(v.GetType());
 				foreach (object e in (IList)v)
-					b.Add(Copy(e, map, ours, depth));
+					b.Add(Copy(e, map));
 				return b;
 			}
-			if (ours || depth >= 7)
-				return v;
-			object copy = Activator.CreateInstance(t, true);
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				if (!f.IsNotSerialized && Serialized(f))
-					f.SetValue(copy, Copy(f.GetValue(v), map, false, depth + 1));
-			}
-			return copy;
+			return v;
 		}
 	}
 }

@@ -18,10 +18,6 @@ namespace UnityEngine {
 		public Component GetComponent(string type) {
 			return m_GameObject.GetComponent(type);
 		}
-
-		public void SendMessage(string methodName) {
-			m_GameObject.SendMessage(methodName);
-		}
 	}
 
 	public class Behaviour : Component {

@@ -29,7 +29,7 @@ namespace UnityEngine {
 		}
 
 		// One frame: Time advances 1/60 s; callbacks queued with Later; Start for new scripts, Update,
-		// coroutines, Invoke, animators and audio, LateUpdate; then the deferred Destroy and a pending
+		// coroutines, Invoke, animators, LateUpdate; then the deferred Destroy and a pending
 		// LoadScene.
 		public static void RunFrame() {
 			frame++;
@@ -80,12 +80,8 @@ namespace UnityEngine {
 			}
 
 			foreach (Component c in all) {
-				if (!(c is Animator || c is AudioSource) || !((Behaviour)c).enabled || !Live(c))
-					continue;
-				if (c is Animator)
+				if (c is Animator && ((Animator)c).enabled && Live(c))
 					((Animator)c).Update(FrameTime);
-				else
-					((AudioSource)c).Advance(FrameTime);
 			}
 
 			foreach (Component c in all) {

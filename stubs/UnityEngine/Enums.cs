@@ -15,7 +15,6 @@ namespace UnityEngine {
 
 	public enum RuntimePlatform {
 		IPhonePlayer = 8,
-		Android = 11,
 		LinuxPlayer = 13
 	}
 

@@ -3,7 +3,6 @@
 // becomes active; objects inside a prefab asset never wake.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
 	public sealed class GameObject : Object {
@@ -111,22 +110,6 @@ namespace UnityEngine {
 			if (EngineHost.LiveObject(this) && c is MonoBehaviour)
 				EngineHost.Awake((MonoBehaviour)c);
 			return c;
-		}
-
-		// Calls the named method (public or not, without parameters) on every script of this active object.
-		public void SendMessage(string methodName) {
-			if (!EngineHost.LiveObject(this))
-				return;
-			bool received = false;
-			foreach (Component c in components.ToArray()) {
-				MethodInfo m = c is MonoBehaviour && !c.destroyed ? MonoBehaviour.FindMethod(c.GetType(), methodName) : null;
-				if (m != null) {
-					received = true;
-					EngineHost.Call(m, c, null);
-				}
-			}
-			if (!received)
-				Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace UnityEngine {
 			return found[(int)message];
 		}
 
-		// A method without parameters by name, public or not, for Invoke, StartCoroutine and SendMessage.
+		// A method without parameters by name, public or not, for Invoke and StartCoroutine.
 		internal static MethodInfo FindMethod(Type type, string name) {
 			for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType) {
 				MethodInfo m = t.GetMethod(name, Declared, null, Type.EmptyTypes, null);

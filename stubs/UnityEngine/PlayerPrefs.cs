@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine {
 	public static class PlayerPrefs {
-		static Dictionary<string, object> prefs;	// int, float or string; null until read
+		static Dictionary<string, object> prefs;	// int or string; null until read
 
 		static string FilePath {
 			get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
@@ -22,8 +22,6 @@ namespace UnityEngine {
 						foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties()) {
 							if (p.Value.Type == JTokenType.Integer)
 								prefs[p.Name] = (int)p.Value;
-							else if (p.Value.Type == JTokenType.Float)
-								prefs[p.Name] = (float)p.Value;
 							else
 								prefs[p.Name] = (string)p.Value;
 						}
@@ -48,10 +46,6 @@ namespace UnityEngine {
 			Save();
 		}
 
-		public static int GetInt(string key) {
-			return Get(key, 0);
-		}
-
 		public static int GetInt(string key, int defaultValue) {
 			return Get(key, defaultValue);
 		}
@@ -60,37 +54,12 @@ namespace UnityEngine {
 			Set(key, value);
 		}
 
-		public static float GetFloat(string key) {
-			return Get(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue) {
-			return Get(key, defaultValue);
-		}
-
-		public static void SetFloat(string key, float value) {
-			Set(key, value);
-		}
-
-		public static string GetString(string key) {
-			return Get(key, "");
-		}
-
 		public static string GetString(string key, string defaultValue) {
 			return Get(key, defaultValue);
 		}
 
 		public static void SetString(string key, string value) {
 			Set(key, value ?? "");
-		}
-
-		public static bool HasKey(string key) {
-			return Prefs.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key) {
-			if (Prefs.Remove(key))
-				Save();
 		}
 
 		public static void Save() {

@@ -22,8 +22,6 @@ namespace UnityEngine {
 	public class SpriteRenderer : Renderer {
 		Color m_Color = Color.white;
 
-		public Sprite sprite { get; set; }
-
 		public Color color {
 			get { return m_Color; }
 			set { m_Color = value; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Texture, Texture2D and Sprite, all blank (nothing is drawn).
+// Stand-in for the Unity engine: Texture and Texture2D, blank (nothing is drawn).
 namespace UnityEngine {
 	public class Texture : Object {
 	}
@@ -6,8 +6,5 @@ namespace UnityEngine {
 	public class Texture2D : Texture {
 		public Texture2D(int width, int height) {
 		}
-	}
-
-	public sealed class Sprite : Object {
 	}
 }
