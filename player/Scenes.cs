@@ -71,6 +71,9 @@ namespace Player {
 		// Fields whose objects start hidden, besides the panels (but the one named "panel").
 		static readonly string[] hidden = { "imagePlayCoin", "labelFinish", "buttonErrorOK", "buttonInfo" };
 
+		// GameObject fields that the code colours as sprites.
+		static readonly string[] sprites = { "bgSky" };
+
 		// Label texts that the scenes set, where the code keeps them.
 		static readonly Dictionary<string, string> texts = new Dictionary<string, string> {
 			{ "labelGameOver", "GAME OVER" }, { "Label Goal", "GOAL!" },
@@ -206,6 +209,9 @@ namespace Player {
 			bool panel = field.StartsWith("panel") && field != "panel";
 			GameObject go = New(name, owner.transform, !panel && Array.IndexOf(hidden, field) < 0);
 			if (type == typeof(GameObject)) {
+				if (Array.IndexOf(sprites, field) >= 0) {
+					go.AddComponent<SpriteRenderer>();
+				}
 				return go;
 			}
 			Component c = go.AddComponent(type);

@@ -340,6 +340,7 @@ public class SVStage : SVBehaviour
             {
                 SVStateUI.I.ShowError(e);
                 list.Remove(obj);
+                MyUrlReceiver.stageID = null;
             }
             else
             {

@@ -1,5 +1,5 @@
-// Stand-in for Google Mobile Ads: InterstitialAd. No ad service: a requested ad is loaded on a
-// later frame, and a shown ad shows nothing and is closed on a later frame.
+// Stand-in for Google Mobile Ads: InterstitialAd. No ad service: an ad requested while the network is
+// reachable is loaded on a later frame, and a shown ad shows nothing and is closed on a later frame.
 using System;
 using UnityEngine;
 
@@ -13,7 +13,9 @@ namespace GoogleMobileAds.Api {
 		}
 
 		public void LoadAd(AdRequest request) {
-			EngineHost.Later(() => loaded = true);
+			if (Application.internetReachability != NetworkReachability.NotReachable) {
+				EngineHost.Later(() => loaded = true);
+			}
 		}
 
 		public bool IsLoaded() {

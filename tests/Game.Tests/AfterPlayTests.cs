@@ -5,7 +5,7 @@ using static Tests.PlayTests;
 namespace Tests {
 	public class AfterPlayTests {
 		// Job 6: the goal adds the time, level and coin bonuses, saves the hi-score packed with the
-		// runner and the coins, and Next counts the goal.
+		// runner and the coins, and Next counts the goal; world 256's goal brightens its sky.
 		[Fact]
 		public void GoalTally() {
 			using (var g = new GameRun()) {
@@ -30,6 +30,12 @@ namespace Tests {
 				g.Do("click OnClickNext");
 				Assert.Equal(1, EPlayerPrefs.GetInt("goal1"));
 				Assert.Equal(0, EPlayerPrefs.GetInt("goal0"));
+
+				// World 256's goal congratulates while its sky brightens.
+				Game.PlayStartInit(Runner.Type.ABE, 10);
+				g.Do("scene GoalScene\nwait 5");
+				Assert.Contains("Label Goal: Congratulations!", g.Screen);
+				Assert.True(((GoalScene)Object.FindObjectOfType(typeof(GoalScene))).bgSky.GetComponent<SpriteRenderer>().color.g >= 1);
 			}
 		}
 
@@ -85,7 +91,8 @@ namespace Tests {
 		}
 
 		// Job 8: the ad screen shows the interstitial, then after a clear the offer, whose finished
-		// ad pays 3000; after an early game over it goes straight back to the worlds.
+		// ad pays 3000; after an early game over it goes straight back to the worlds; offline it leaves
+		// after 6 s.
 		[Fact]
 		public void AdScreen() {
 			using (var g = new GameRun()) {
@@ -105,6 +112,14 @@ namespace Tests {
 
 				Game.area = 1;
 				g.Do("scene AdSceneFull\nframes 3");
+				Assert.Contains("scene SelectShop", g.Screen);
+				Assert.Equal(3000, SaveData.GetCoin());
+
+				// Offline no ad loads: after 6 s the screen leaves without paying.
+				Game.area = -1;
+				g.Do("offline\nscene AdSceneFull\nwait 5");
+				Assert.Contains("scene AdSceneFull", g.Screen);
+				g.Do("wait 2");
 				Assert.Contains("scene SelectShop", g.Screen);
 				Assert.Equal(3000, SaveData.GetCoin());
 			}

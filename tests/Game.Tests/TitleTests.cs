@@ -38,7 +38,7 @@ namespace Tests {
 		}
 
 		// Job 1: a link with a stage opens the shared-stage screens, and the stage itself once the
-		// player has a name.
+		// player has a name; an unknown stage's link is forgotten after its error.
 		[Fact]
 		public void LinkWithAStageOpensTheSharedStage() {
 			using (var g = new GameRun(link + "nosuchstage")) {
@@ -57,6 +57,13 @@ namespace Tests {
 				Assert.Contains("Hill(Ann)", s);
 				// Shown once, the link no longer redirects the title.
 				g.Do("scene TitleScene");
+				Assert.Contains("scene TitleScene", g.Screen);
+
+				// An unknown stage shows its error once; the title then works again.
+				g.Start(link + "nosuchstage");
+				g.Do("wait 2");
+				Assert.Contains("E404001", g.Screen);
+				g.Do("click OnErrorOK\nclick OnClickBack\nwait 2");
 				Assert.Contains("scene TitleScene", g.Screen);
 			}
 		}

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Advertisements (Unity Ads). No ad is shown: once
-// initialised an ad is always ready, and showing one reports Finished on the next frame.
+// initialised an ad is ready while the network is reachable, and showing one reports Finished on the
+// next frame.
 namespace UnityEngine.Advertisements {
 	public static class Advertisement {
 		static bool initialized;
@@ -9,7 +10,7 @@ namespace UnityEngine.Advertisements {
 		}
 
 		public static bool IsReady() {
-			return initialized;
+			return initialized && Application.internetReachability != NetworkReachability.NotReachable;
 		}
 
 		public static void Show(ShowOptions options) {
