@@ -42,6 +42,7 @@ public class AdMobBanner : MonoBehaviour
 		if (bannerView != null) {
 			bannerView.Hide();
 			bannerView.Destroy();
+			bannerView = null;
 		}
 	}
      

@@ -51,8 +51,8 @@ public class EditField : MonoBehaviour
 			Vector2 tp = (Vector2)CameraUtil.mainP + area.touchP;
 	        
 			// Adding 8 rounds to the nearest tile on a 16-unit grid: x 7.9 → 0, x 8 → 1.
-			int ix = (int)((tp.x+8.0f)/16.0f);
-			int iy = (int)((tp.y+8.0f)/16.0f);
+			int ix = Mathf.FloorToInt((tp.x+8.0f)/16.0f);
+			int iy = Mathf.FloorToInt((tp.y+8.0f)/16.0f);
 	        
 			// Acts on a new press or a change of tile, so a drag edits each tile once.
 			if ( area.Press() || prevIx!=ix || prevIy!=iy )

@@ -223,6 +223,14 @@ public class EditMap : MonoBehaviour
 
         switch (chip) {
             case Map.Chip.PipeEditL:
+                // Its right half may not replace a start or goal either.
+                switch (GetChip(ix + 1, iy)) {
+                    case Map.Chip.StartPoint:
+                    case Map.Chip.StartRun:
+                    case Map.Chip.GoalPoint:
+                        SoundManager.I.SoundPlay(12, 0.8f);
+                        return;
+                }
                 SetChipBlockOne(ix + 0, iy, chip);
                 // A left pipe half always places its right half in the next column. In the last
                 // column the right half is skipped by the bounds check.
@@ -258,9 +266,10 @@ public class EditMap : MonoBehaviour
         }
         // Overwriting either half of a pipe also clears its other half, so no single-sided pipe is
         // left behind.
-        if (mapChips[ix, iy] == Map.Chip.PipeEditL) {
+        Map.Chip old = mapChips[ix, iy];
+        if (old == Map.Chip.PipeEditL) {
             DeleteChipBlockOne(ix + 1, iy);
-        } else if (mapChips[ix, iy] == Map.Chip.PipeEditR) {
+        } else if (old == Map.Chip.PipeEditR) {
             DeleteChipBlockOne(ix - 1, iy);
         }
         DeleteChipBlockOne(ix, iy);
@@ -269,6 +278,11 @@ public class EditMap : MonoBehaviour
         // scrolls into view.
         if (mapLineX[ix]) {
             ProduceMapBlock(ix, iy, chip);
+            // The pipe cells around a removed pipe take their new look.
+            if (old == Map.Chip.PipeEditL || old == Map.Chip.PipeEditR) {
+                ProduceMapBlockPipe(ix, iy);
+                ProduceMapBlockPipe(old == Map.Chip.PipeEditL ? ix + 1 : ix - 1, iy);
+            }
         }
     }
     private void DeleteChipBlockOne(int ix, int iy)

@@ -138,9 +138,9 @@ public class EditSelector : MonoBehaviour
                     area.w05 = wide * 0.5f * 2f;
                     // A press within 9 pixels of the strip's center line selects a chip. With
                     // scrollY = 70, a press at y = 10 gives (10 - 70 - 10) / -20 = 3.5, which
-                    // truncates to index 3.
+                    // truncates to index 3. A press past either end of the list picks that end.
                     if (ExMath.Sqr(pressP.x - area.center.x) <= ExMath.Sqr(9f)) {
-                        chipIndex = (int)((pressP.y - scrollY - (scrollerDistance * 0.5f)) / -scrollerDistance);
+                        chipIndex = ((int)((pressP.y - scrollY - (scrollerDistance * 0.5f)) / -scrollerDistance)).Clamp(0, chipList.Length - 1);
                         Util.SetLP2(cursor.transform, 0, chipIndex * -scrollerDistance);
                         SoundManager.I.SoundPlay(4, 0.8f);
                     }

@@ -19,7 +19,7 @@ public class EffectDash : GameBehaviour
 
     void Init(Vector2 p, Vector2 v, float size)
     {
-        this.transP = p;
+        this.transP = new Vector3(p.x, p.y, transform.position.z);
         this.transV = v;
         transform.position = new Vector3(p.x, p.y, transform.position.z);
 

@@ -109,10 +109,14 @@ public abstract class EnemyWalkBase : GameBehaviour
 				if( toRunner.y >= Mathf.Abs( toRunner.x ) * pressYXco )
 				{
 					TransitStatePress( true, toRunner );
+					AttackManager.This.RemoveAtTarget( atTarget );
+					atTarget = null;
 				}
 				else if( Runner.This.SetDamage() )
 				{
 					TransitStatePress( false, toRunner );
+					AttackManager.This.RemoveAtTarget( atTarget );
+					atTarget = null;
 				}
 				return true;
 			}

@@ -100,14 +100,14 @@ public class GoalScene : MonoBehaviour
         Game.score += levelBonus;
         Game.coin += coinBonus;
 
+        // Analytics 「STAGE GOAL!」回数
+        Analytics.CustomEvent("Goal2", new Dictionary<string, object>() { { "world-stage", Map.worlds[Game.world] + "-" + (Game.area + 1) } });
+
         // セーブ
         Game.area = -1;
         SaveData.GameOverSave();
 
         step = 0;
-
-        // Analytics 「STAGE GOAL!」回数
-        Analytics.CustomEvent("Goal2", new Dictionary<string, object>() { { "world-stage", Map.worlds[Game.world] + "-" + (Game.area + 1) } });
     }
 
     /**************************************/

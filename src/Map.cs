@@ -258,6 +258,8 @@ public class Map : MonoBehaviour
                 // as world y (see PositionByIndex).
                 mapChips[ix, iy] = (Chip)reader.ReadByte();
             }
+            // Each row of the bitmap is padded to a multiple of four bytes.
+            reader.BaseStream.Seek((4 - wide % 4) % 4, SeekOrigin.Current);
         }
         mapLineX = new bool[wide];
         mapBlock = new GameObject[wide, high];
@@ -719,8 +721,9 @@ public class Map : MonoBehaviour
                         break;
                     }
                 }
-                // If no partner is found, targetY stays -1, so the target y is -16.
-                Vector2 target = new Vector2(targetX * blockSize, targetY * blockSize);
+                // If no partner is found, targetY stays -1, so the target is (0, -16): an x of 0
+                // means no target.
+                Vector2 target = targetY == -1 ? new Vector2(0, -blockSize) : PositionByIndex(targetX, targetY);
                 // The warp kind is 0 for WarpA and 1 for WarpB.
                 Warp.Create(pos, target, (int)pixel - (int)Chip.WarpA);
             }

@@ -354,6 +354,9 @@ public class PipeFlower : GameBehaviour {
 		transP.z = -1;
 		transV = toPlayerV.normalized * -1f;
 		Destroy( flowerObject );
+		// A pressed flower is no longer a target.
+		AttackManager.This.RemoveAtTarget( atTarget );
+		atTarget = null;
 	}
 
 	// 落下処理

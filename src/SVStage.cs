@@ -263,10 +263,11 @@ public class SVStage : SVBehaviour
     {
         var likes = SVUser.I.GetLikes();
         // A likes array of length 1 or less counts as no favourites. list becomes null here, so
-        // Next refuses to move.
+        // Next refuses to move, and the finder is cleared, so the next call starts afresh.
         if (likes.Length <= 1)
         {
             list = null;
+            finder = Finder.None;
             index = -1;
             if (callback != null) callback();
             return;

@@ -40,10 +40,12 @@ public class SVUser : SVBehaviour
 		if (!EJSaveData.ContainsKey("svid")) {
 			Debug.Log("New GUID");
 			EJSaveData.SetString("svid", System.Guid.NewGuid().ToString("N"));
+			EJSaveData.SetString("svpass", System.Guid.NewGuid().ToString("N"));
 			EJSaveData.Save();
 		}
 		var uuid = EJSaveData.GetString("svid", "");
-		var pass = (System.Convert.ToInt32("0x" + uuid.Substring(2, 4), 16) * 73 + 56).ToString();
+		// Accounts made before the random password keep the one worked out from their id.
+		var pass = EJSaveData.GetString("svpass", (System.Convert.ToInt32("0x" + uuid.Substring(2, 4), 16) * 73 + 56).ToString());
 		if (EJSaveData.GetInt("signUp", 0) < 3) {
 			// signUp先
 			SignUp(uuid, pass);

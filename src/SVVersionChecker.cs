@@ -15,7 +15,7 @@ public class SVVersionChecker : SVBehaviour {
 
 	public static long AppVersion10()
 	{
-		return (int)(float.Parse(Application.version) * 10.0f + 0.01f);
+		return (int)(float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture) * 10.0f + 0.01f);
 	}
 
 	public static Status status { get; private set; }

@@ -30,8 +30,8 @@ public class Shuriken : GameBehaviour {
 		transform.position = transP;
 		if ( ((Vector2)Runner.Position() - (Vector2)transP).sqrMagnitude <= ExMath.Sqr(Runner.Radius()) ) {
 			Runner.This.SetDamage();
-			// Stays alive after hitting the runner, so it can hit again next frame.
-			return;
+			// Stays alive after hitting the runner, so it can hit again next frame, while its time
+			// runs on.
 		}
 		if ( --frame <= 0 ) {
 			Destroy(gameObject);

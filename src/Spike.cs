@@ -78,8 +78,8 @@ public class Spike : GameBehaviour {
 	protected void CheckHitRunner() {
 		const float r = 0.5625f;
 
-		// The hit circle sits toward the tip: for radius 8 it is 3 units from the centre, with
-		// radius 4.5.
+		// The hit circle sits toward the base, inside the spike's wide part: for radius 8 it is 3
+		// units from the centre, with radius 4.5.
 		Vector2 sp = (Vector2)transP + cycleV * (radius * 2 * (3f/16));
 		if ( ((Vector2)Runner.Position() - sp).sqrMagnitude < ExMath.Sqr(Runner.Radius()+radius*r) ) {
 			Runner.This.SetDamage();

@@ -85,6 +85,11 @@ public class WeaponLaser : GameBehaviour
 	void Start ()
 	{
 	}
+	// A mesh made at run time is not freed with the object, so it goes with it here.
+	void OnDestroy ()
+	{
+		Destroy (mesh);
+	}
 	public override void GameUpdate ()
 	{
 		transP.Set (muzzle.position.x, muzzle.position.y, transform.position.z);

@@ -46,6 +46,22 @@ namespace Tests {
 				Assert.Equal(Map.Chip.StartPoint, c[4, 5]);
 				Assert.Equal(Map.Chip.GoalPoint, c[9, 3]);
 				Assert.Equal(Map.Chip.None, c[60, 2]);
+
+				// Dragged down past its end, a press at once beyond the list picks its end.
+				g.Do("click OnClickMakeEdit\ntouch 124 70\nframes 1\ntouch 124 -70\nframes 1\nuntouch\nframes 1\n" + Tap(112, 70));
+				Assert.Equal(Map.Chip.None, EditSelector.I.Chip());
+				// Dragged up four times it shows the pipe, whose right half may not replace the
+				// start or the goal.
+				string drag = "touch 124 -70\nframes 1\ntouch 124 70\nframes 2\nuntouch\nframes 1\n";
+				g.Do("frames 60\n" + drag + drag + drag + drag + Tap(112, -50) + Tile(3, 5) + Tile(8, 3) + Tile(6, 3));
+				g.Do("click OnClickPause\nclick OnClickSave");
+				c = Saved();
+				Assert.Equal(Map.Chip.StartPoint, c[4, 5]);
+				Assert.Equal(Map.Chip.None, c[3, 5]);
+				Assert.Equal(Map.Chip.GoalPoint, c[9, 3]);
+				Assert.Equal(Map.Chip.None, c[8, 3]);
+				Assert.Equal(Map.Chip.PipeEditL, c[6, 3]);
+				Assert.Equal(Map.Chip.PipeEditR, c[7, 3]);
 			}
 		}
 

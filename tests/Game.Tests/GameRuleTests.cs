@@ -49,6 +49,27 @@ namespace Tests {
 			}
 		}
 
+		// A walker pressed by the runner is no longer a target for weapons; a laser beam that has
+		// left the view takes its mesh with it.
+		[Fact]
+		public void PressedWalkersAndSpentLasers() {
+			using (var g = new GameRun()) {
+				Game.PlayStartInit(Runner.Type.ABE, 1);
+				g.Do("scene PlayScene");
+				Vector2 p = Runner.This.transP;
+				Slyme.Create(p.x, p.y - 12);
+				g.Do("frames 1");
+				Assert.Equal(50, Game.score);
+				Assert.False(AttackManager.This.Attack(p - new Vector2(0, 12), 8, 1, beat => { }));
+
+				WeaponLaser laser = WeaponLaser.Create(Runner.This.transform, 28, 0);
+				Mesh mesh = laser.GetComponent<MeshFilter>().mesh;
+				g.Do("wait 3");
+				Assert.True(laser == null);
+				Assert.True(mesh == null);
+			}
+		}
+
 		// A miss or a restart goes back to the start of the area the runner is in, and the runner
 		// starts there; restart from the pause costs a life but never the last one.
 		[Fact]

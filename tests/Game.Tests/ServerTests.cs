@@ -13,6 +13,8 @@ namespace Tests {
 				Assert.Contains("panels panelName", g.Screen);
 				Assert.Equal(3, EJSaveData.GetInt("signUp", 0));
 				Assert.Equal(EJSaveData.GetString("svid", ""), NCMBUser.CurrentUser.UserName);
+				// The password is a random one kept in the save.
+				Assert.Equal(32, EJSaveData.GetString("svpass", "").Length);
 				string me = SVUser.I.GetUserClass().ObjectId;
 				Assert.Equal(0L, g.Fetch("UserClass", me)["loginTimes"]);
 				Assert.Equal(24, SVInfo.I.HoursOfUploadLimit());

@@ -112,7 +112,9 @@ namespace Tests {
 				Assert.Contains("textList: My stages", g.Screen);
 				Assert.Equal("Beta Delta", Rows(g));
 
-				// Favourites: the latest like first, an unliked stage left out.
+				// Favourites: none yet; then the latest like first, an unliked stage left out.
+				g.Do("click OnClickBack\nclick OnClickWorldFavorite\nwait 1");
+				Assert.Equal("", Rows(g));
 				NCMBObject me = SVUser.I.GetUserClass();
 				me.AddRangeUniqueToList("historyLike", new[] { st["Alpha"].ObjectId, "-" + st["Delta"].ObjectId, st["Gamma"].ObjectId });
 				me.SaveAsync();

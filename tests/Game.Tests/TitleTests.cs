@@ -34,6 +34,11 @@ namespace Tests {
 				s = g.Screen;
 				Assert.Contains("HI-SCORE 2000", s);
 				Assert.Contains("labelCoin: 1234", s);
+
+				// A device whose decimal mark is a comma reads the version alike.
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				g.Do("scene TitleScene");
+				Assert.Contains("labelVer: ver153\n", g.Screen);
 			}
 		}
 

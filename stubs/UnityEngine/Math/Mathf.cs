@@ -24,6 +24,8 @@ namespace UnityEngine {
 		public static int Abs(int value) { return Math.Abs(value); }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+
 		// Halves round to the even number, as in Unity.
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 	}
