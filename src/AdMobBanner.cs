@@ -48,9 +48,9 @@ public class AdMobBanner : MonoBehaviour
      
 	private void RequestBanner()
 	{
-		string ca_app_pub_x = "YOUR_ADMOB_BANNER_UNIT_ID";
+		string adUnitId = "YOUR_ADMOB_BANNER_UNIT_ID";
 
-		bannerView = new BannerView(ca_app_pub_x, AdSize.Banner, adPosition);
+		bannerView = new BannerView(adUnitId, AdSize.Banner, adPosition);
 		var request = new AdRequest.Builder().Build();
 		bannerView.LoadAd(request);
 	}

@@ -40,10 +40,10 @@ public class AdMobInterstitial : MonoBehaviour
 	public void RequestInterstitial()
 	{
 		Debug.Log("RequestInterstitial()");
-		string a_app_pub_2 = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
+		string adUnitId = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
 
 		// Initialize an InterstitialAd.
-		interstitial = new InterstitialAd(a_app_pub_2);
+		interstitial = new InterstitialAd(adUnitId);
 		// Create an empty ad request.
 		var request = new AdRequest.Builder().Build();
 

@@ -2,6 +2,6 @@
 /// The weapon boosts, numbered like Game.Boost.
 /// </summary>
 public enum BoostId {
-	Kanife = 3,
+	Knife = 3,
 	Bomb = 5,
 }

@@ -78,11 +78,11 @@ public class BreakFloor : GameBehaviour
         // 16 below the center.
         if (checkP.sqrMagnitude <= sqrRange && checkP.y >= -Runner.Radius() - 16f)
         {
-            int index, index2;
+            int ix, iy;
             // Removes the matching map chips in one call. The column span starts at baseP, and the
             // row span covers ycount rows ending at index2.
-            map.IndexByPosition(out index, out index2, (Vector2)baseP);
-            map.DestroyBlocks(index, index + (xcount - 1), index2 - (ycount - 1), index2,
+            map.IndexByPosition(out ix, out iy, (Vector2)baseP);
+            map.DestroyBlocks(ix, ix + (xcount - 1), iy - (ycount - 1), iy,
                 (Map.Chip chip) => 
                 {
                     return true;

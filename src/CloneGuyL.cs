@@ -70,7 +70,7 @@ public class CloneGuyL : EnemyWalkBase
         else
         {
             // After the kick, eases the spin toward -360 until landing, then resets to upright.
-            angleZ += ((-360f) - angleZ) * pressYXco;
+            angleZ += ((-360f) - angleZ) * 0.0625f;
             transform.rotation = Quaternion.Euler(0f, 0f, angleZ);
 
             if (transV.y <= 0f && landing)

@@ -45,7 +45,7 @@ public class CrossRollBar : EnemyWalkBase
 		// Lifetime in seconds at 60 fps: a 64 range at speed 8 gives 8 frames, about 0.133s.
 		float barLifeTime = shotRange / shotSpeed / 60.0f;
 		// Scale pulses from 0.6 to 1.0 over each 16-frame cycle.
-		float barSclae = (Game.playFrame & 0x0f) / 15.0f * 0.4f + 0.6f;
+		float barScale = (Game.playFrame & 0x0f) / 15.0f * 0.4f + 0.6f;
 		float angleRad = angleZ * Mathf.Deg2Rad;
 		float ddA = 360.0f / divdir * Mathf.Deg2Rad;
 
@@ -53,7 +53,7 @@ public class CrossRollBar : EnemyWalkBase
 		{
 			// Sin for x and cos for y, so angle 0 points up and angles run clockwise.
 			Vector2 bv = new Vector2( Mathf.Sin( angleRad ), Mathf.Cos( angleRad ) );
-			Util.SetS( ShurikenBar.Create( (Vector2)transP, bv * shotSpeed, barLifeTime ).transform, barSclae );
+			Util.SetS( ShurikenBar.Create( (Vector2)transP, bv * shotSpeed, barLifeTime ).transform, barScale );
 
 			angleRad += ddA;
 		}

@@ -78,14 +78,14 @@ public abstract class EnemyWalkBase : GameBehaviour
 
 	protected void ProcessRestrict()
 	{
-		Vector2 pv; Vector2 movement; Vector2 referAccel;
+		Vector2 pv; Vector2 movement; Vector2 normal;
 		landing = false;
 		// Two passes let a second contact be resolved after the first push-out.
 		for( int i = 0; i < 2; i ++ )
 		{
 			foreach( Map map in Map.maps )
 			{
-				if( map && (int)map.CollisionSphere( transP, radius, transV, out pv, out movement, out referAccel, 1.0f ) != 0 )
+				if( map && (int)map.CollisionSphere( transP, radius, transV, out pv, out movement, out normal, 1.0f ) != 0 )
 				{
 					transP += (Vector3)pv;
 					movement.x *= 0.99f;

@@ -30,7 +30,7 @@ public class GhostPuku : Ghost
 		float[] vxs = { -16.0f, -8.0f, 8.0f, 16.0f, 24.0f, 32.0f };
 		// Horizontal speed is picked from the spawn position, so the same spawn always jumps the
 		// same way.
-		int ix = (int)((x + y) * GhostPuku.pressYXco ) * 5 + 1;
+		int ix = (int)((x + y) * 0.0625f) * 5 + 1;
 		transV.Set( vxs[ix % vxs.Length] / 16.0f, gravity * frame );
 
 		//y = 0

@@ -228,8 +228,8 @@ public class GoalScene : MonoBehaviour
             }
 
             // The sky brightens from black to full over 4 seconds; values above 1 act as white.
-            var alpah = Time.timeSinceLevelLoad / 4;
-            bgSky.GetComponent<Renderer>().GetComponent<SpriteRenderer>().color = new Color(alpah, alpah, alpah, 1);
+            var alpha = Time.timeSinceLevelLoad / 4;
+            bgSky.GetComponent<Renderer>().GetComponent<SpriteRenderer>().color = new Color(alpha, alpha, alpha, 1);
         }
     }
 
@@ -276,9 +276,9 @@ public class GoalScene : MonoBehaviour
         EPlayerPrefs.SetInt(key, goalCount);
         PlayerPrefs.Save();
 
-        var revew = EPlayerPrefs.GetInt("review");
+        var review = EPlayerPrefs.GetInt("review");
         // The review prompt is shown once ever, and only on runs without a continue.
-        if (revew == 0 && !Game.continued)
+        if (review == 0 && !Game.continued)
         {
             EPlayerPrefs.SetInt("review", 1);
             PlayerPrefs.Save();

@@ -79,11 +79,11 @@ public class MegaPacChaser : EnemyWalkBase {
 
 		transV.x = speedX;
 		transP.x += transV.x;
-		float	cameraP = Runner.Position().x - radius - 16;
+		float	startP = Runner.Position().x - radius - 16;
 		float	playerP = Runner.Position().x - radius - 32;
 		// Closes the gap from 16 to 32 units behind the runner over 90 frames; past that the floor
 		// stays at 32 behind.
-		float	tp = cameraP + ( playerP - cameraP ) * ( step / 90.0f );
+		float	tp = startP + ( playerP - startP ) * ( step / 90.0f );
 		if ( transP.x < tp )
 			transP.x = tp;
 

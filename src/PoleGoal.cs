@@ -35,8 +35,8 @@ public class PoleGoal : EnemyWalkBase {
 				Game.finished = true;
 			}
 			if( Game.world == -2 ){			// EditTest
-				int stageDat = EditMap.GetStageHash();
-				EJSaveData.SetString( "editTestClear", string.Format( "{0},{1},{2},{3}", (int)test.x, (int)test.y, (int)(Game.playSec * 1000), stageDat ) );
+				int stageHash = EditMap.GetStageHash();
+				EJSaveData.SetString( "editTestClear", string.Format( "{0},{1},{2},{3}", (int)test.x, (int)test.y, (int)(Game.playSec * 1000), stageHash ) );
 				EJSaveData.Save();
 			}
 

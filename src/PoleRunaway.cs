@@ -48,9 +48,9 @@ public class PoleRunaway : EnemyWalkBase {
 	}
 	void StateRun()
 	{
-		float sign = legs.transform.localScale.x > 0 ? 1.75f : -1.75f;
+		float targetVX = legs.transform.localScale.x > 0 ? 1.75f : -1.75f;
 		// Speed eases an eighth of the way toward 1.75 each frame, in the direction the legs face.
-		transV.x += ( sign - transV.x ) * 0.125f;
+		transV.x += ( targetVX - transV.x ) * 0.125f;
 		transV.y += Game.GravityDelta( transV.y, gravityCo );
 		transP += (Vector3)transV;
 		ProcessRestrict();
@@ -92,7 +92,7 @@ public class PoleRunaway : EnemyWalkBase {
 				return;
 			}
 		}else{
-			poleAngle += ExMath.DeltaRadian( 0 - poleAngle ) * pressYXco;
+			poleAngle += ExMath.DeltaRadian( 0 - poleAngle ) * 0.0625f;
 			poleNode.transform.rotation = Quaternion.Euler( 0, 0, poleAngle * Mathf.Rad2Deg );
 		}
 	}

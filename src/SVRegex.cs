@@ -67,7 +67,7 @@ public class SVRegex : SVBehaviour
 					{
 						responseDic = Json.Deserialize ((string)srobj ["result"]) as Dictionary<string, object>;
 						
-						ArrayList arrayList = ConverResponseDataToObject(responseDic, className);
+						ArrayList arrayList = ConvertResponseDataToObject(responseDic, className);
 
 						list = new List<NCMBObject>();
 						for (int i = 0; i < arrayList.Count; i++) {
@@ -135,7 +135,7 @@ public class SVRegex : SVBehaviour
 	/// Rebuilds SDK objects from raw find JSON; the built-in class names map to their own SDK
 	/// types.
 	/// </summary>
-	static ArrayList ConverResponseDataToObject(Dictionary<string, object> response, string className)
+	static ArrayList ConvertResponseDataToObject(Dictionary<string, object> response, string className)
 	{
 		ArrayList objects = new ArrayList ();
 		List<object> results = (List<object>)response["results"];
@@ -144,25 +144,25 @@ public class SVRegex : SVBehaviour
 			return objects;
 		}
 		
-		string recievedClassName = className;
+		string receivedClassName = className;
 		object classNameInResponse = null;
 		if (response.TryGetValue ("className", out classNameInResponse))
-			recievedClassName = (string)classNameInResponse;
+			receivedClassName = (string)classNameInResponse;
 		
 		for (int i = 0; i < results.Count; ++i) {
 			NCMBObject obj = null;
-			if (recievedClassName.Equals ("user"))
+			if (receivedClassName.Equals ("user"))
 				obj = new NCMBUser ();
-			else if (recievedClassName.Equals ("role"))
+			else if (receivedClassName.Equals ("role"))
 				obj = new NCMBRole ();
-			else if (recievedClassName.Equals ("installation"))
+			else if (receivedClassName.Equals ("installation"))
 				obj = new NCMBInstallation ();
-			else if (recievedClassName.Equals ("push"))
+			else if (receivedClassName.Equals ("push"))
 				obj = new NCMBPush ();
-			else if (recievedClassName.Equals ("file"))
+			else if (receivedClassName.Equals ("file"))
 				obj = new NCMBFile ();
 			else
-				obj = new NCMBObject (recievedClassName);
+				obj = new NCMBObject (receivedClassName);
 			
 			obj._mergeFromServer ((Dictionary<string, object>)results [i], true);
 			objects.Add (obj);

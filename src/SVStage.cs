@@ -498,10 +498,10 @@ public class SVStage : SVBehaviour
 
     public int CalcClearBonusCoin(int playSec, string previousClearedStageID)
     {
-        var hardRate = ClearRate();
+        var clearRate = ClearRate();
         // (1 - clear rate)^12 with the result times 200. For a clear rate of 0.05, 0.95^12 ≈ 0.54,
         // so cost ≈ 108. Lower clear rates pay more.
-        float hardPow = Mathf.Pow(1f - hardRate, 12f);
+        float hardPow = Mathf.Pow(1f - clearRate, 12f);
         int cost = Mathf.RoundToInt(hardPow * 200f);
         Debug.Log("ClearBonus =" + cost + " hardRate^N=" + hardPow);
         // An easy stage pays a flat 100 only if the play lasted at least 15 seconds.

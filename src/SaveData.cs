@@ -147,9 +147,9 @@ public class SaveData
 		{
 			EPlayerPrefs.SetFloat("version", 9.0f );
 			// The plain "coin" value is re-stored through SetCoinSave in encoded form.
-			int    itself = EPlayerPrefs.GetInt("coin",0);
-			Debug.Log ( "reform to v9.0 start : coin = " + itself );
-			SetCoinSave(itself);
+			int    coin = EPlayerPrefs.GetInt("coin",0);
+			Debug.Log ( "reform to v9.0 start : coin = " + coin );
+			SetCoinSave(coin);
 			Debug.Log ( "reform to v9.0 finish : coin = " + GetCoin() );
 		}
 

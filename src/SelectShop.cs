@@ -514,7 +514,7 @@ public class SelectShop : MonoBehaviour
     bool isWeaponEquip()
     {
         // Loops from the first to the last weapon BoostId, which must match indices 3-5.
-        for (int i = (int)BoostId.Kanife; i <= (int)BoostId.Bomb; ++i) {
+        for (int i = (int)BoostId.Knife; i <= (int)BoostId.Bomb; ++i) {
             if (boostItems[i]) { return true; }
         }
         return false;
