@@ -10,14 +10,14 @@ public class AdMobBanner : MonoBehaviour
 	public static void CreateB()
 	{
 		var prefab = Resources.Load("Prefab/Ads/AdMobBannerBottom", typeof(GameObject)) as GameObject;
-		var ins = Instantiate(prefab) as GameObject;
+		var ins = Instantiate(prefab);
 		ins.transform.SetParent(Camera.main.transform);
 	}
 	
 	public static void CreateBL()
 	{
 		var prefab = Resources.Load("Prefab/Ads/AdMobBannerBottomLeft", typeof(GameObject)) as GameObject;
-		var ins = Instantiate(prefab) as GameObject;
+		var ins = Instantiate(prefab);
 		ins.transform.SetParent(Camera.main.transform);
 	}
 

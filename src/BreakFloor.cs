@@ -57,9 +57,9 @@ public class BreakFloor : GameBehaviour
             {
                 GameObject block;
                 if (y2 == 0)
-                    block = Instantiate(MapEnv.This.prefabFloor) as GameObject;
+                    block = Instantiate(MapEnv.This.prefabFloor);
                 else
-                    block = Instantiate(MapEnv.This.prefabFloorB) as GameObject;
+                    block = Instantiate(MapEnv.This.prefabFloorB);
 
                 block.transform.position = new Vector3(x + x2 * 16f, y - y2 * 16f, block.transform.position.z);
                 block.transform.parent = transform;

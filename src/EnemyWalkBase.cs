@@ -85,7 +85,7 @@ public abstract class EnemyWalkBase : GameBehaviour
 		{
 			foreach( Map map in Map.maps )
 			{
-				if( map && (int)map.CollisionSphere( transP, radius, transV, out pv, out movement, out normal, 1.0f ) != 0 )
+				if( map && map.CollisionSphere( transP, radius, transV, out pv, out movement, out normal, 1.0f ) != Map.Chip.None )
 				{
 					transP += (Vector3)pv;
 					movement.x *= 0.99f;

@@ -16,7 +16,7 @@ public class ExBox : Block
 	{
 		GameObject go;
 		if (MapEnv.This != null) {
-			go = (GameObject)GameObject.Instantiate (MapEnv.This.prefabExBox);
+			go = GameObject.Instantiate (MapEnv.This.prefabExBox);
 		} else {
 			go = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Chip/ExBox", typeof(GameObject)));
 		}

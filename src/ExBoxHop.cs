@@ -5,7 +5,7 @@ public class ExBoxHop : ExBox
 	{
 		GameObject go;
 		if (MapEnv.This != null) {
-			go = (GameObject)GameObject.Instantiate (MapEnv.This.prefabExBox);
+			go = GameObject.Instantiate (MapEnv.This.prefabExBox);
 		} else {
 			go = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Chip/ExBox", typeof(GameObject)));
 		}
@@ -18,7 +18,7 @@ public class ExBoxHop : ExBox
 	protected void Init (float x, float y)
 	{
 		Init (x, y, Item.Type.Total);
-		stateMethod = new GameBehaviour.StateMethod (StateStay);
+		stateMethod = StateStay;
 	}
 	private 
 	void StateStay ()
@@ -26,7 +26,7 @@ public class ExBoxHop : ExBox
 		Vector2 dst = (Vector2)Runner.Position () - (Vector2)transP;
 		// Fires when the runner is rising or still, within radius+20, and below the box.
 		if (Runner.This.transV.y >= 0f && dst.sqrMagnitude < (Runner.Radius () + 20f).Sqr () && dst.y < 0f) {
-			stateMethod = new GameBehaviour.StateMethod (StateHop);
+			stateMethod = StateHop;
 			Map map = transform.parent.GetComponent<Map> ();
 			int x = (int)((baseP.x - map.offsetX) * 0.0625f);
 			int y = (int)(baseP.y * 0.0625f);
@@ -35,7 +35,7 @@ public class ExBoxHop : ExBox
 			// follows it so the box eases up to the new spot.
 			int py = (y + 2).ClampMax (map.high - 1);
 			map.MoveChip (x, y, px, py);
-			baseP.y = (float)py * 16f;
+			baseP.y = py * 16f;
 		}
 	}
 	private 

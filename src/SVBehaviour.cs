@@ -13,6 +13,6 @@ public class SVBehaviour : MonoBehaviour
 	{
 		if (denominator == 0)
 			return 0;
-		return Mathf.Clamp01 ((float)numerator / (float)denominator);
+		return Mathf.Clamp01 (numerator / denominator);
 	}
 }

@@ -231,7 +231,7 @@ public class SaveData
 	    long now = System.DateTime.UtcNow.Ticks / 10000000;
 	    long old = System.Convert.ToInt64( EPlayerPrefs.GetString("loginDate", now.ToString() ) );
 	    
-	    int pastDays = (int) ((now-old)/(long)(24*60*60));
+	    int pastDays = (int) ((now-old)/(24*60*60));
 	    int punishDays = EPlayerPrefs.GetInt("punishDays",0);
 		
 	    Debug.Log("LoginBonusUpdate()" );

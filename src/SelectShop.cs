@@ -483,18 +483,16 @@ public class SelectShop : MonoBehaviour
             return;
         }
 
-        int b = item;
-
         // Tapping an owned boost does nothing; purchases cannot be undone here.
-        if(boostItems[b] == false)
+        if(boostItems[item] == false)
         {
             // 所持チェック
             var coin = SaveData.GetCoin();
-            if(coin >= priceBoost[b])
+            if(coin >= priceBoost[item])
             {
                 // アンロック
-                boostItems[b] = true;
-                SaveData.AddCoinSave(-priceBoost[b]);
+                boostItems[item] = true;
+                SaveData.AddCoinSave(-priceBoost[item]);
 
                 ViewBoostShop();
                 SoundManager.I.SoundPlay((uint)SfxID.CoinA, 0.8f);

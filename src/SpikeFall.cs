@@ -34,7 +34,7 @@ public class SpikeFall : Spike {
 		float adjustX = (count-1) * 0.5f * 16;
 		baseP = new Vector3( x + adjustX, y, transform.position.z );
 		// Tinted spikes watch from their left edge instead of the centre, and fall more slowly.
-		watchP = looks ? new Vector2(x, y) : watchP = baseP;
+		watchP = looks ? new Vector2(x, y) : (Vector2)baseP;
 		transP = baseP;
 		transform.position = transP;
 

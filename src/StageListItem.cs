@@ -31,7 +31,7 @@ public class StageListItem : MonoBehaviour {
 	/// with false keeps the prefab's local layout instead of its world position.
 	/// </summary>
 	public static StageListItem Create(int i, RectTransform content) {
-		StageListItem item = ((GameObject)GameObject.Instantiate(Resources.Load("Prefab/UI/StageListItem") as GameObject)).GetComponent<StageListItem>();
+		StageListItem item = GameObject.Instantiate(Resources.Load("Prefab/UI/StageListItem") as GameObject).GetComponent<StageListItem>();
 		item.Init(i);
 		item.transform.SetParent(content, false);
 		return item;

@@ -73,7 +73,7 @@ public class WeaponLaser : GameBehaviour
 		effect.transform.localRotation = Quaternion.Euler (0f, 0f, 45f);
 		mesh = new Mesh ();
 		mesh.name = "WeaponLaser";
-		meshFilter = (MeshFilter)((MeshFilter)GetComponent ("MeshFilter"));
+		meshFilter = (MeshFilter)GetComponent ("MeshFilter");
 		vtx = new Vector3[8];
 		mesh.vertices = vtx;
 		mesh.triangles = triangles;
@@ -108,8 +108,7 @@ public class WeaponLaser : GameBehaviour
 		if ((posT.x - CameraUtil.mainP.x).Sqr () >= 14400f || (posT.y - CameraUtil.mainP.y).Sqr () >= 6400f) {
 			Destroy (gameObject);
 		} else {
-			int step = this.step + 1;
-			this.step = step;
+			++step;
 			// The beam attacks only on odd steps, which halves the hit rate.
 			if ((step & 1) == 1 && AttackManager.This.AttackCapsule (posT, posH - posT, this.radius, 1, delegate(Vector2 p) {
 				})) {
