@@ -28,7 +28,7 @@ public class Coin : GameBehaviour {
 		if ( sqr <= ExMath.Sqr(Runner.Radius()*2) ) {
 			Game.score += 10;
 			++Game.coin;
-			SoundManager.I.SoundPlay(5,0.4f);
+			SoundManager.I.SoundPlay(SoundManager.ID.s05_Coin,0.4f);
 			Destroy(gameObject);
 			return;
 		}

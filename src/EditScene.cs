@@ -13,7 +13,7 @@ public class EditScene : MonoBehaviour
         SoundManager.I.MusicStop();
         // Sets up a play state before the map exists; the same call is made again before entering
         // play.
-        Game.PlayStartInit(Runner.Type.ABE, -2);
+        Game.PlayStartInit(Runner.Type.ABE, Game.worldEdit);
         EditMap.Create();
         UITouch.Create();
         UITouch.This.AddTouchArea(new Vector2(-111, 71), 32, 32, 99);
@@ -38,7 +38,7 @@ public class EditScene : MonoBehaviour
         // Play mode loads the stage from the save, so the map has to be saved first.
         EditMap.I.Save();
         GameBehaviour.SetPause(false);
-        Game.PlayStartInit(Runner.Type.ABE, -2);
+        Game.PlayStartInit(Runner.Type.ABE, Game.worldEdit);
         SceneManager.LoadScene("PlayScene");
     }
     public void OnClickSave()

@@ -15,7 +15,7 @@ public class Game {
 	/// <summary>
 	/// Arrays are indexed by Boost.
 	/// </summary>
-	public static bool[] equips = new bool[6];	// ゲーム開始時のスキルの状態
+	public static bool[] equips = new bool[(int)Boost.Total];	// ゲーム開始時のスキルの状態
 	public static int world;	// ワールド
 	public static int area;		// エリア
 	public static float restartX;	// コンティニュー復帰位置
@@ -102,9 +102,9 @@ public class Game {
 		Game.finished = false;
 		Game.score = 0;
 		Game.coin = 0;
-		Game.rest = 3;
+		Game.rest = restDefault;
 		// World 10, the 256-stage world, starts with 9 lives instead of 3.
-		if ( world == 10 ) {
+		if ( world == world256 ) {
 			Game.rest = 9;
 		}
 		

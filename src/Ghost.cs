@@ -23,7 +23,7 @@ public class Ghost : Invador
 		}
 		Game.score += 50;
 
-		SoundManager.I.SoundPlay( 14, 0.8f );
+		SoundManager.I.SoundPlay( (int)SoundManager.Se.PressGhost, 0.8f );
 		stateMethod = StateFall;
 		step = 0;
 		// Pushed away from the runner at unit speed; animation stops.

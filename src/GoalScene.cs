@@ -71,7 +71,7 @@ public class GoalScene : MonoBehaviour
         // Bonus is the map width minus frames used, floored at 0. For example, width 9000 and 7000
         // frames gives 2000.
         timeBonus = ExMath.ClampMin((int)Map.mapWidthTotal - Game.playFrame, 0);
-        if (Game.world == 10) { timeBonus += 10000; }
+        if (Game.world == Game.world256) { timeBonus += 10000; }
         // If the recorded frames are fewer than two thirds of the real seconds times 60, the bonus
         // drops to 1.
         if (Game.playFrame * 1.5f < Game.playSec * 60) {
@@ -128,7 +128,7 @@ public class GoalScene : MonoBehaviour
             case 1:
                 if (Time.timeSinceLevelLoad > 2.0f)
                 {
-                    if(Game.world == 10)
+                    if(Game.world == Game.world256)
                     {
                         SoundManager.I.MusicPlay(7, false, 0.7f);
                         labelGoal.text = "Congratulations!";
@@ -167,7 +167,7 @@ public class GoalScene : MonoBehaviour
 
                     coin += coinBonus;
                     labelCoinBonus.gameObject.SetActive(true);
-                    if(Game.world != 10) {
+                    if(Game.world != Game.world256) {
                         // The final world shows confetti instead of a banner.
                         AdMobBanner.CreateBL();
                     }
@@ -219,7 +219,7 @@ public class GoalScene : MonoBehaviour
             }
         }
 
-        if(Game.world == 10)
+        if(Game.world == Game.world256)
         {
             // 紙吹雪
             if(Time.frameCount % 3 == 0)

@@ -287,7 +287,7 @@ public class Map : MonoBehaviour
         string data = null;
         // World -2 reads the locally saved edit data. Any other world reads stageData and
         // stageEnvs from the server stage object.
-        if (Game.world == -2) {
+        if (Game.world == Game.worldEdit) {
             data = EJSaveData.GetString("editdata", "");
             mapEnvs = (Envs)EJSaveData.GetInt("editStageEnvs", 0);
         } else {
@@ -329,10 +329,10 @@ public class Map : MonoBehaviour
             return false;
         }
         string data = null;
-        if (Game.world == -2) {
+        if (Game.world == Game.worldEdit) {
             data = EJSaveData.GetString("editdata", "");
         }
-        if (Game.world == -1) {
+        if (Game.world == Game.worldUsers) {
             data = (string)SVStage.I.Object()["stageData"];
         }
         return EditMap.IsAutoRunStageData(data);

@@ -67,7 +67,7 @@ public class PipeGenerator : GameBehaviour {
 					// upward.
 					Vector2 v = new Vector2( Runner.Position().x - transP.x > 0 ? 0.5f : -0.5f, 3 );
 					PacLion.Create( transP.x, transP.y, v );
-					SoundManager.I.SoundPlay(8,0.5f);
+					SoundManager.I.SoundPlay((int)SoundManager.Se.PacLion,0.5f);
 					break;
 				case Map.Chip.PipeInvadors:
 					PipeGenInvador.Create( transP.x, transP.y );

@@ -44,9 +44,9 @@ public class PlayScene : MonoBehaviour
         var pos = Runner.Position();
 
         // 装備
-        if (Game.equips[0]) { Item.Create(pos.x, pos.y, Item.Type.Cherry); }
-        if (Game.equips[1]) { Item.Create(pos.x, pos.y, Item.Type.Melon); }
-        if (Game.equips[2]) { Item.Create(pos.x, pos.y, Item.Type.Candy); }
+        if (Game.equips[(int)Game.Boost.SinkJump]) { Item.Create(pos.x, pos.y, Item.Type.Cherry); }
+        if (Game.equips[(int)Game.Boost.WallJump]) { Item.Create(pos.x, pos.y, Item.Type.Melon); }
+        if (Game.equips[(int)Game.Boost.Candy]) { Item.Create(pos.x, pos.y, Item.Type.Candy); }
     }
     
     /**************************************/

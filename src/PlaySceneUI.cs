@@ -72,10 +72,10 @@ public class PlaySceneUI : MonoBehaviour
     public void PauseUIActive(bool flag)
     {
         // Game.world -1 is user stages and -2 is edit-play; each has its own pause panel.
-        if(Game.world == -1) {
+        if(Game.world == Game.worldUsers) {
             panelPauseUsers.SetActive(flag);
         }
-        else if(Game.world == -2) {
+        else if(Game.world == Game.worldEdit) {
             panelPauseEdit.SetActive(flag);
         }
         else {

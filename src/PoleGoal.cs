@@ -34,7 +34,7 @@ public class PoleGoal : EnemyWalkBase {
 			if( Game.IsUsersWorld() ){
 				Game.finished = true;
 			}
-			if( Game.world == -2 ){			// EditTest
+			if( Game.world == Game.worldEdit ){			// EditTest
 				int stageHash = EditMap.GetStageHash();
 				EJSaveData.SetString( "editTestClear", string.Format( "{0},{1},{2},{3}", (int)test.x, (int)test.y, (int)(Game.playSec * 1000), stageHash ) );
 				EJSaveData.Save();
@@ -64,10 +64,10 @@ public class PoleGoal : EnemyWalkBase {
 	void FinishScene()
 	{
 		GameBehaviour.SetSuspend( false );
-		if( Game.world == -2 ){
+		if( Game.world == Game.worldEdit ){
 			ShareStageScene.LoadScenePanel( ShareStageScene.Panel.Make );
 		}
-		if( Game.world == -1 ){
+		if( Game.world == Game.worldUsers ){
 			StagePreviewScene.needIncClears = true;
 			SceneManager.LoadScene( "StagePreviewScene" );
 		}

@@ -259,7 +259,7 @@ public class Runner : MonoBehaviour {
 			touchJump.keyCode				=KeyCode.UpArrow;
 		}
 
-		if (Game.equips[2]) {
+		if (Game.equips[(int)Game.Boost.Candy]) {
 			shield		=Instantiate(Resources.Load("Prefab/Shield",typeof(GameObject))) as GameObject;
 			// The world position is read before parenting and then reused as the local position,
 			// so the prefab's placement becomes an offset from the runner.
@@ -387,7 +387,7 @@ public void Update() {
 		// Equip slot 0: below height 8 while falling, downward speed is replaced by a small fixed
 		// value and horizontal speed is cut by a quarter. Up to sinkJumpLimit presses can jump
 		// out, and the count resets on landing.
-		if (Game.equips[0] && sinkJumpCount<sinkJumpLimit && transP.y<=8 && transV.y<0) {
+		if (Game.equips[(int)Game.Boost.SinkJump] && sinkJumpCount<sinkJumpLimit && transP.y<=8 && transV.y<0) {
 			transV.x*=3f/4;
 			transV.y	=-1f/8;
 			transV.y	+=0.4f*ctx.gravityCo;
@@ -751,7 +751,7 @@ public void Update() {
 
 				// Equip slot 1: sliding down a wall at a speed of 3.2 or more is stopped. Holding
 				// jump there jumps off the wall, up to wallJumpLimit times before landing.
-				if (Game.equips[1] && wallJumpCount<wallJumpLimit && stepBack.x!=0 && stepBack.y==0 && transV.y<=-3.2f) {
+				if (Game.equips[(int)Game.Boost.WallJump] && wallJumpCount<wallJumpLimit && stepBack.x!=0 && stepBack.y==0 && transV.y<=-3.2f) {
 					transV.y=1;
 					EffectFlash.Create(transP.x+radius,transP.y-radius*(1/2f),16);
 					SoundManager.I.SoundPlay(12,6/10f);
@@ -885,11 +885,11 @@ public void Update() {
 			SoundManager.I.MusicPlay(2,false,7/10f);
 		}
 		if (step==2*60 && Game.IsUsersWorld()) {
-			if (Game.world==-2) {
+			if (Game.world==Game.worldEdit) {
 				ShareStageScene.LoadScenePanel(ShareStageScene.Panel.Make);
 				SoundManager.I.MusicStop();
 			}
-			if (Game.world==-1) {
+			if (Game.world==Game.worldUsers) {
 				SceneManager.LoadScene("StagePreviewScene");
 			}
 			return;

@@ -50,7 +50,7 @@ public class SaveData
 		    EPlayerPrefs.SetInt ("dtcc", 0 );
 		    EPlayerPrefs.SetInt ("life", 2 );
 		    EPlayerPrefs.SetInt ("loginExp", 0 );
-		    SaveData.SetCoinSave( 0 );
+		    SaveData.SetCoinSave( startCoins );
 		    EPlayerPrefs.SetInt ("exp", 0 );
 		    EPlayerPrefs.SetInt ("review", 0 );
 		    EPlayerPrefs.SetInt (Runner.saveKeys[0], 1 );
@@ -164,7 +164,7 @@ public class SaveData
 		Debug.Log("coin" + GetCoin()     );
         Debug.Log("exp"  + EPlayerPrefs.GetInt ("exp")      );
         Debug.Log("review" + EPlayerPrefs.GetInt ("review") );
-		for( int i=0; i != 7; ++i )
+		for( int i=0; i != (int)Runner.Type.Total; ++i )
 		{
 			string key = Runner.saveKeys[i];
 			Debug.Log(key+EPlayerPrefs.GetInt(key) );

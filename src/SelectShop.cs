@@ -42,7 +42,7 @@ public class SelectShop : MonoBehaviour
     private static int[] priceRunner = new int[]{0, 4004, 9995, 35902, 6502, 68000, 4004};
 
     private static Panel panel = Panel.Runner;
-    private bool[] boostItems = new bool[6];
+    private bool[] boostItems = new bool[(int)Game.Boost.Total];
     private bool stepBoostShop;
     private int transactionCoin;
 
@@ -252,7 +252,7 @@ public class SelectShop : MonoBehaviour
         else
         {
             Game.runnerType = (Runner.Type)runner;
-            SoundManager.I.SoundPlay(16, 0.8f);
+            SoundManager.I.SoundPlay((uint)SfxID.Decide, 0.8f);
 
             if(panel == Panel.RunnerOnUserStage)
             {
@@ -292,7 +292,7 @@ public class SelectShop : MonoBehaviour
         SetAlphaUIStages (4, EPlayerPrefs.GetInt ("goal3") > 0);
         SetAlphaUIStages (5, EPlayerPrefs.GetInt ("goal4") > 0);
         SetAlphaUIStages (6, EPlayerPrefs.GetInt ("goal5") > 0);
-        SetAlphaUIStages (10, EPlayerPrefs.GetInt ("goal6") > 0);
+        SetAlphaUIStages (Game.world256, EPlayerPrefs.GetInt ("goal6") > 0);
     }
 
     /**************************************/
@@ -346,7 +346,7 @@ public class SelectShop : MonoBehaviour
     /**************************************/
     void OnClickStage256()
     {
-        DecideStage(10);
+        DecideStage(Game.world256);
     }
 
     /**************************************/
@@ -382,7 +382,7 @@ public class SelectShop : MonoBehaviour
         }
 
         // ボタン
-        for(int btn=0; btn<6; btn++)
+        for(int btn=0; btn<(int)Game.Boost.Total; btn++)
         {
             SetAlphaUIBoosts(btn, boostItems[btn]);
             labelBoosts[btn].text = Localization.instance.Get ("Boost" + btn) + "\n" +
@@ -402,7 +402,7 @@ public class SelectShop : MonoBehaviour
 
         bool clearWorld = EPlayerPrefs.GetInt ("goal" + Game.world) > 0;
         // Weapon boosts 3-5 also need the current world cleared, with exp 8, 10 and 12.
-        for(int btn=3; btn<=5; btn++)
+        for(int btn=(int)BoostId.Knife; btn<=(int)BoostId.Bomb; btn++)
         {
             SetActiveUIBoosts(btn, clearWorld == true && exp >= (btn + 1) * expPerCount);
         }
@@ -477,7 +477,7 @@ public class SelectShop : MonoBehaviour
     void BuyBoost(int item)
     {
         // Only one weapon boost (3-5) may be held at once.
-        if (item >= 3 && isWeaponEquip())
+        if (item >= (int)BoostId.Knife && isWeaponEquip())
         {
              SoundManager.I.SoundPlay((uint)SfxID.Error, 0.8f);
             return;

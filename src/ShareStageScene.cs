@@ -259,7 +259,7 @@ public class ShareStageScene : MonoBehaviour {
 			return;
 		}
 		SoundManager.I.SoundPlay(11,0.8f);
-		Game.PlayStartInit(Runner.Type.ABE, -2, null);
+		Game.PlayStartInit(Runner.Type.ABE, Game.worldEdit, null);
 		UnityEngine.SceneManagement.SceneManager.LoadScene("PlayScene");
 		AdMobBanner.Dispose();
 	}

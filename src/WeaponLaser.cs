@@ -61,8 +61,7 @@ public class WeaponLaser : GameBehaviour
 		this.radian = rad;
 		transP.Set (muzzle.position.x, muzzle.position.y, transform.position.z);
 		transform.position = transP;
-		// 57.29578 turns radians into degrees.
-		transform.rotation = Quaternion.Euler (0f, 0f, 57.29578f * radian);
+		transform.rotation = Quaternion.Euler (0f, 0f, Mathf.Rad2Deg * radian);
 		// The tail starts 10 units out, times the muzzle scale size, so the beam starts at the
 		// barrel tip whichever way the muzzle faces.
 		tail = 10f * ExMath.Abs (muzzle.transform.localScale.x);
